@@ -96,7 +96,7 @@ namespace telrelia
             {
                 foreach(Majiang mj in self.AllPai[i])
                 {
-                    Destroy(mj.gameObject);
+                    UnityEngine.Object.Destroy(mj.gameObject);
                 }
             }
             self.AllPai = null;

@@ -3,11 +3,6 @@ using UnityEngine;
 
 namespace telrelia
 {
-    public struct IndexPai
-    {
-        public short paiIndex;
-        public sbyte paiVal;
-    }
     public class _DeskPai : _PaiArr
     {
         //data field
@@ -81,9 +76,9 @@ namespace telrelia
             _PaiArr._UnloadGame();
             foreach (Majiang mj in self.AllPai)
             {
-                Destroy(mj.gameObject);
+                UnityEngine.Object.Destroy(mj.gameObject);
             }
-            Destroy(self.Laizipi.gameObject);
+            UnityEngine.Object.Destroy(self.Laizipi.gameObject);
             self.AllPai = null;
             self.allPaiPos = null;
             self.PaiIndex = null;

@@ -278,7 +278,7 @@ namespace telrelia
 
         public void ShowOper()
         {
-            LyxSDK.Self.StartCoroutine(showoper());
+            VelnetraSDK.Self.StartCoroutine(showoper());
         }
 
         System.Collections.IEnumerator showoper()

@@ -43,7 +43,7 @@ namespace telrelia
 
         void event_PlayerChanged(sbyte site, Desk_Event type)
         {
-            if (type == Desk_Event.InDesk)
+            if (type == Desk_Event.Indesk)
             {
                 ShowSite();
             }
@@ -88,7 +88,7 @@ namespace telrelia
 
             if (GlobalData.Self.CurrBf_Room.fangzb == 1)
             {
-                int myW = GlobalData.Self.GetGameUser(GlobalData.Self.MyUID).ip;
+                int myW = GlobalData.Self.GetGameUser(GlobalData.Self.LoginUserInfo.uid).ip;
                 foreach (GameUserInfo user in DeskHelper.Self.PlayerArr)
                 {
                     if (user != null && user.ip == myW)

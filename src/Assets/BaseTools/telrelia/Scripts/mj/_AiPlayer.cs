@@ -125,10 +125,16 @@ namespace telrelia
                 {
                     AllCanOper.AddRange(tempoperlist);
                 }
+
+                tempoperlist = helper.CanTing(Site, HandsPai);
+                if (tempoperlist.Count > 0)
+                {
+                    AllCanOper.AddRange(tempoperlist);
+                }
             }
 
             //判胡
-            if (pai > 0 && helper.CanHu(HandsPai))
+            if (pai > 0 && helper.CanHu(HandsPai, 0))
             {
                 AllCanOper.Add(new _PlayerOper(Site, _PaiOper.HU, pai));
                 GameSDK.Self.AskHu(pai);

@@ -11,7 +11,7 @@ namespace telrelia
         public short PaiIndex = 0;
         public sbyte Psite;
 
-        public _PlayerOper(sbyte pSite, _PaiOper oper, sbyte paival, short paiindex = 0)
+        public _PlayerOper(sbyte pSite, _PaiOper oper, sbyte paival = 0, short paiindex = 0)
         {
             Psite = pSite;
             PaiOper = oper;

@@ -741,7 +741,7 @@ namespace telrelia
 			_EffectHelper.Self.ShowOperEffect(playerSite, oper);
 			_HandsPai.Self.HideOperPai(playerSite, oper, pai);
 			
-			_CpgPai.Self.ShowOper(playerSite, oper, pai);
+			_CpgPai.Self.ShowOper(playerSite, oper, pai, true);
 
 			_HandsPai.Self.SortHandsPai(playerSite, false, false);
 
@@ -1071,7 +1071,7 @@ namespace telrelia
 
 			for (SByte i = 0; i < 4; i++)
 			{
-				_HandsPai.Self.PlayEnd(i);
+				_HandsPai.Self.PlayEnd(i, i == DeskData.Self.CurrHuSite);
 			}
 			yield return new WaitForSeconds(0.5f);
 
@@ -1091,7 +1091,7 @@ namespace telrelia
 		{
 			for (SByte i = 0; i < 4; i++)
 			{
-				_HandsPai.Self.PlayEnd(i);
+				_HandsPai.Self.PlayEnd(i, i == DeskData.Self.CurrHuSite);
 			}
 
 			SByte currsite = (SByte)((DeskData.Self.CurrHuSite + 1) % 4);

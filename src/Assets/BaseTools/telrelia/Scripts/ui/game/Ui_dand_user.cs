@@ -167,7 +167,7 @@ namespace telrelia
             }
             else
             {
-                obj_netStata[idx].gameObject.SetActive(gameUserInfo.netState == PlayerNetState.drop);
+                obj_netStata[idx].gameObject.SetActive(gameUserInfo.netState == PlayerNetState.Offline);
             }
         }
 

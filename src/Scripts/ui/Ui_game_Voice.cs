@@ -1,0 +1,39 @@
+namespace telrelia
+{
+    /// <summary>
+    /// 语音按钮（内容不在这部分代码里）
+    /// </summary>
+    public class Ui_game_Voice : UIBase
+    {
+        #region 
+        private static Ui_game_Voice self = null;
+        public static void StaticHide()
+        {
+            if (self != null)
+            {
+                self.Hide();
+            }
+        }
+        public static Ui_game_Voice Self
+        {
+            get
+            {
+                if (self == null)
+                {
+                    self = new Ui_game_Voice();
+                    self.LoadGame();
+                }
+                return self;
+            }
+        }
+        #endregion
+
+        protected override void LoadGame()
+        {
+            formName = "game_Voice";
+            base.LoadGame();
+            //背景（美术资源的空白占位）
+            TranSelf.FindChild("bg").GetComponent<UISprite>().spriteName = formName;
+        }
+    }
+}
