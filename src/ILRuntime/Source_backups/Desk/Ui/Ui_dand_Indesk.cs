@@ -55,6 +55,7 @@ namespace telrelia
 
         void OnClick_Site(GameObject go)
         {
+            Hide();
             switch (go.name)
             {
                 case "sp_site0"://东
@@ -78,7 +79,6 @@ namespace telrelia
                         break;
                     }
             }
-            Hide();
         }
 
 
