@@ -238,7 +238,8 @@ namespace Host
                     : c is UISprite sprite ? "[" + sprite.spriteName + "]"
                     : c is UITexture texture ? "<" + (texture.mainTexture == null ? "" : texture.mainTexture.name) + ">" : null;
                 if (what == null) continue;
-                Console.WriteLine("{0} {1}", path, what);
+                // a disabled widget draws nothing
+                if (((Behaviour)c).enabled) Console.WriteLine("{0} {1}", path, what);
                 shown = true;
             }
             // a click target, or a blank placeholder at the end of a branch, that draws nothing of its own
