@@ -41,7 +41,7 @@ namespace Game.Tests
                 "srv 4 20 b:0 b:1 b:40 s:54 s:81\nwait 0.5\nclick GameRunObj/root/keyPoint/tHands0/~12\nshow\n" +
                 "click GameRunObj/root/keyPoint/tHands0/~12\nexpect 4 21\nwait 1\nshow");
             // the click before my turn sent nothing; west's 5 is no use to me: a pass
-            Assert.Contains("> expect 4 21\nclient 4_21 001400000000", output.Replace("\r", ""));
+            Assert.Contains("client 4_21 001400000000", output.Substring(0, output.IndexOf("> srv 4 20 b:0")));
             string picked = HostSession.After(output.Substring(0, output.LastIndexOf("> click")), "> show");
             Assert.Contains(Hand0 + "32 32 21 21 21 21 11 12 14 15 1 1 5^ 40\n", picked);
             Assert.Contains("tDachu3 tiles: 5s\n", picked);
@@ -55,41 +55,40 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClaimsOnTheDiscardOfThePlayerBeforeMe()
+        public void PengAndTheChoiceOfChiOnTheDiscardsOfThePlayerBeforeMe()
         {
             string output = HostSession.Run(Dealt,
                 "srv 4 20 b:3 b:1 b:0 s:53 s:82\nsrv 4 21 b:3 b:3 b:32 s:0 b:0\nwait 0.5\nshow UIRoot/dand_uiGameOper\n" +
-                "click UIRoot/dand_uiGameOper/left/btns/Grid/5\nexpect 4 21\n" +
-                "srv 4 20 b:0 b:1 b:5 s:54 s:81\nsrv 4 21 b:0 b:3 b:40 s:0 b:0\n" +
-                "srv 4 20 b:1 b:1 b:0 s:55 s:80\nsrv 4 21 b:1 b:3 b:2 s:0 b:0\n" +
-                "srv 4 20 b:2 b:1 b:0 s:56 s:79\nsrv 4 21 b:2 b:3 b:3 s:0 b:0\n" +
-                "srv 4 20 b:3 b:1 b:0 s:57 s:78\nsrv 4 21 b:3 b:3 b:13 s:0 b:0\nwait 0.5\n" +
+                "click UIRoot/dand_uiGameOper/left/btns/Grid/1\nexpect 4 21\nsrv 4 21 b:0 b:7 b:32 s:0 b:3\nwait 1\nshow\n" +
+                "click GameRunObj/root/keyPoint/tHands0/~10\nclick GameRunObj/root/keyPoint/tHands0/~10\nexpect 4 21\nsrv 4 21 b:0 b:3 b:5 s:0 b:0\n" +
+                "srv 4 20 b:1 b:1 b:0 s:54 s:81\nsrv 4 21 b:1 b:3 b:2 s:0 b:0\n" +
+                "srv 4 20 b:2 b:1 b:0 s:55 s:80\nsrv 4 21 b:2 b:3 b:3 s:0 b:0\n" +
+                "srv 4 20 b:3 b:1 b:0 s:56 s:79\nsrv 4 21 b:3 b:3 b:13 s:0 b:0\nwait 0.5\n" +
                 "click UIRoot/dand_uiGameOper/left/btns/Grid/0\nshow UIRoot/dand_uiGameOper\n" +
-                "click UIRoot/dand_uiGameOper/bottom/operpais/anchor/root/4\nexpect 4 21\n" +
-                "srv 4 21 b:0 b:5 b:12 s:0 b:3\nwait 1\nshow");
-            string buttons = HostSession.After(output.Substring(0, output.IndexOf("> click UIRoot/dand_uiGameOper/left/btns/Grid/5")), "> show");
+                "click UIRoot/dand_uiGameOper/left/btns/Grid/5\nclick UIRoot/dand_uiGameOper/left/btns/Grid/5\nexpect 4 21");
+            string buttons = HostSession.After(output.Substring(0, output.IndexOf("> click UIRoot/dand_uiGameOper/left/btns/Grid/1")), "> show");
             Assert.Contains("left/btns/Grid/1 (button)", buttons);
             Assert.Contains("left/btns/Grid/5 (button)", buttons);
             Assert.DoesNotContain("Grid/0", buttons);
             Assert.Contains("sound btnChi", output);
-            // the pass
-            Assert.Contains("client 4_21 001400000000", output);
+            // PENG on 32
+            Assert.Contains("client 4_21 000720000000", output);
+            string peng = HostSession.After(output.Substring(0, output.IndexOf("> click GameRunObj")), "> show");
+            Assert.Contains("tCpg0 tiles: 32 32 32\n", peng);
+            Assert.DoesNotContain("tDachu3", peng);
+            Assert.Contains("croot/effPos/pos0/Peng [Peng]", peng);
+            Assert.Contains(Hand0 + "21 21 21 21 11 12 14 15 1 1 5\n", peng);
+            // my own checks again: the an gang of 21
+            Assert.Contains("left/btns/Grid/2 (button)", peng);
+            Assert.Contains("client 4_21 000305000000", output);
             // three chi to choose from: 11 12 13, 12 13 14, 13 14 15
-            string choice = HostSession.After(output.Substring(0, output.LastIndexOf("> click")), "> show");
+            string choice = HostSession.After(output, "> show");
             Assert.Contains("operpais/anchor/root/0 [11]", choice);
             Assert.Contains("operpais/anchor/root/6 [14]", choice);
             Assert.Contains("operpais/anchor/root/10 [15]", choice);
             Assert.DoesNotContain("root/12 ", choice);
-            // CHI_M on 12
-            Assert.Contains("client 4_21 00050C000000", output);
-            string after = HostSession.After(output, "> show");
-            Assert.Contains("tCpg0 tiles: 13 12 14\n", after);
-            Assert.DoesNotContain("tDachu3 tiles: 32 13", after);
-            Assert.Contains("tDachu3 tiles: 32\n", after);
-            Assert.Contains("croot/effPos/pos0/Chi [Chi]", after);
-            Assert.Contains(Hand0 + "32 32 21 21 21 21 11 15 1 1 5 5\n", after);
-            // my own checks again: the an gang of 21
-            Assert.Contains("left/btns/Grid/2 (button)", after);
+            // the first pass closes the choice, the second passes
+            Assert.Contains("client 4_21 001400000000", output.Substring(output.LastIndexOf("> show")));
         }
 
         [Fact]

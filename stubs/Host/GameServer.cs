@@ -44,7 +44,11 @@ namespace Host
                     int len = reader.ReadInt32();
                     Frame f = new Frame { Main = reader.ReadByte(), Sub = reader.ReadByte() };
                     f.Body = reader.ReadBytes(len - 2);
-                    lock (received) received.Enqueue(f);
+                    lock (received)
+                    {
+                        received.Enqueue(f);
+                        ReceivedCount++;
+                    }
                 }
             }
             catch (IOException)
@@ -63,10 +67,8 @@ namespace Host
             }
         }
 
-        public bool Connected
-        {
-            get { lock (received) return stream != null; }
-        }
+        /// <summary>How many frames the client has sent here.</summary>
+        public int ReceivedCount { get; private set; }
 
         public void Send(int main, int sub, byte[] body)
         {

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.Json;
+using System.Threading;
 using telrelia;
 using UnityEngine;
 
@@ -75,7 +76,10 @@ namespace Host
                 case "srv":
                     server.Send(int.Parse(words[1]), int.Parse(words[2]), Body(words.Skip(3)));
                     sentCount++;
-                    return RunUntil(() => MessageManage.Handled >= sentCount) ? null : "the client did not handle the frame";
+                    // the frame crosses the socket in no game time; the next frame handles it
+                    if (!SpinWait.SpinUntil(() => MessageManage.Received >= sentCount, 10000)) return "the client did not get the frame";
+                    RunFrame();
+                    return null;
                 case "expect":
                     string want = words[1] + "_" + words[2];
                     return RunUntil(() => TakeClientFrame(want)) ? null : "expected " + want + " from the client";
@@ -122,6 +126,8 @@ namespace Host
         private void RunFrame()
         {
             EngineLoop.Frame(FrameTime);
+            // what the client sent crosses the socket in no game time
+            SpinWait.SpinUntil(() => server.ReceivedCount >= MessageManage.Sent, 10000);
             foreach (GameServer.Frame f in server.TakeReceived())
             {
                 Console.WriteLine("client {0}_{1} {2}", f.Main, f.Sub, Convert.ToHexString(f.Body));

@@ -20,7 +20,7 @@ namespace telrelia
 
         public sbyte Owner = -1;
         public sbyte From = -1;
-        public bool EventsEnable;
+        public bool EventsEnable = true;
         public bool IsLaizi;
         public bool IsTingFlag;
         public MjColor Color = MjColor.normal;
@@ -74,6 +74,7 @@ namespace telrelia
                     turnRound = false;
                     iSelected = false;
                     IsTingFlag = false;
+                    EventsEnable = true;
                 }
                 gameObject.SetActive(value);
             }

@@ -22,9 +22,10 @@ namespace telrelia
         public static IGameMsg CurrGameMsg;
 
         /// <summary>
-        /// 已分发的消息数
+        /// 收到和发出的消息数
         /// </summary>
-        public static int Handled;
+        public static int Received;
+        public static int Sent;
 
         public static void Connect(string host, int port)
         {
@@ -54,6 +55,7 @@ namespace telrelia
                     lock (received)
                     {
                         received.Enqueue(msg);
+                        Received++;
                     }
                 }
             }
@@ -82,6 +84,7 @@ namespace telrelia
             lock (client)
             {
                 stream.Write(frame, 0, frame.Length);
+                Sent++;
             }
         }
 
@@ -101,7 +104,6 @@ namespace telrelia
                     }
                     msg = received.Dequeue();
                 }
-                Handled++;
                 switch (msg.MessageMCmd)
                 {
                     case 2:
