@@ -194,7 +194,18 @@ namespace UnityEngine
 
         internal static void Step(Coroutine co)
         {
-            if (!co.routine.MoveNext())
+            bool more;
+            try
+            {
+                more = co.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                // as the engine does: the error is logged and the coroutine ends
+                Console.Error.WriteLine(e);
+                more = false;
+            }
+            if (!more)
             {
                 co.done = true;
                 return;

@@ -759,8 +759,8 @@ namespace telrelia
                 SoundHelper.Self.PlaySound("effDianpao", 3, 1, 1.5f);
                 _EffectHelper.Self.ShowEffect(playerSite, EffectNameIndex.Fangpao, CurrDachuPai.transform, 0.8f);
                 yield return new WaitForSeconds(1f);
-                _DachuPai.Self.Hide();
                 AllPai[playerSite][0].MoveTo(null, CurrDachuPai.transform, -1);
+                _DachuPai.Self.Hide();
                 AllPai[playerSite][0].Visible = true;
                 AllPai[playerSite][0].PaiVal = pai;
                 AllPai[playerSite][0].MoveBack(allPaiPos[0], 0.5f);
