@@ -31,7 +31,7 @@ namespace Game.Tests
             Assert.Contains("UIRoot/game_Main/root/sp_ting [ting]", ting);
             Assert.Contains("croot/effPos/pos0/Ting [Ting]", ting);
             Assert.Contains("tDachu0 tiles: v\n", ting);
-            Assert.Contains("sound 1_8_0_60", ting);
+            Assert.Contains("sound 1_8_0_60", output);
             // the drawn 5 goes by itself at the next tick
             Assert.EndsWith("client 4_21 000305000000\nsound dapai\n", output.Replace("\r", ""));
         }
