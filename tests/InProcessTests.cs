@@ -53,5 +53,37 @@ namespace Game.Tests
             Assert.Equal(before + 56, CountTiles());
             _HandsPai.UnloadGame();
         }
+
+        [Fact]
+        public void ThePublicSendsPutTheirFramesOnTheWire()
+        {
+            GlobalData.Self.LoadSettings(System.IO.Path.Combine(System.AppContext.BaseDirectory, "settings.json"));
+            GameServer server = new GameServer(GlobalData.Self.settingConfig.host, GlobalData.Self.settingConfig.port);
+            try
+            {
+                MessageManage.Connect(GlobalData.Self.settingConfig.host, GlobalData.Self.settingConfig.port);
+                DeskHelper.Self.MySite = 2;
+                GameMsg.Self.SendMsg_4_1(true);
+                GameMsg.Self.SendMsg_4_1(false);
+                GameMsg.Self.SendMsg_4_3();
+                GameMsg.Self.SendMsg_4_13();
+                GameMsg.Self.SendMsg_4_50();
+                GameMsg.Self.SendMsg_4_110(new chatData { systype = 1, effID = 3, from = 2, textval = "快" });
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => server.ReceivedCount >= 6, 10000));
+                GameServer.Frame[] frames = server.TakeReceived().ToArray();
+                Assert.Equal(new[] { "4_1 0214", "4_1 020A", "4_3 04", "4_13 02", "4_50 0201" },
+                    frames.Take(5).Select(f => f.Main + "_" + f.Sub + " " + System.Convert.ToHexString(f.Body)));
+                Assert.Equal(110, frames[5].Sub);
+                Assert.Equal(frames[5].Body.Length - 2, System.BitConverter.ToInt16(frames[5].Body, 0));
+                chatData chat = LitJson.JsonMapper.ToObject<chatData>(System.Text.Encoding.UTF8.GetString(frames[5].Body, 2, frames[5].Body.Length - 2));
+                Assert.Equal("快", chat.textval);
+                Assert.Equal(3, chat.effID);
+            }
+            finally
+            {
+                DeskHelper.Self.MySite = -1;
+                server.Stop();
+            }
+        }
     }
 }

@@ -154,15 +154,17 @@ namespace Host
             return true;
         }
 
-        /// <summary>Words split at spaces; double quotes keep spaces in a word.</summary>
+        /// <summary>Words split at spaces; double quotes keep spaces in a word, a backslash keeps the next character as it is.</summary>
         private static List<string> Split(string line)
         {
             List<string> words = new List<string>();
             StringBuilder word = new StringBuilder();
-            bool quoted = false, any = false;
+            bool quoted = false, any = false, escaped = false;
             foreach (char c in line)
             {
-                if (c == '"') { quoted = !quoted; any = true; }
+                if (escaped) { word.Append(c); escaped = false; }
+                else if (c == '\\') escaped = true;
+                else if (c == '"') { quoted = !quoted; any = true; }
                 else if (c == ' ' && !quoted)
                 {
                     if (any) words.Add(word.ToString());
