@@ -1,3 +1,4 @@
+// Stand-in for the remote head images: they are not fetched here, a head is a blank texture named after thead.
 using UnityEngine;
 
 namespace telrelia

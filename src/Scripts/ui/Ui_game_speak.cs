@@ -1,3 +1,4 @@
+// Stand-in for the voice service's form: the service is not here; leaving the channel clears the speaking marks.
 namespace telrelia
 {
     /// <summary>
