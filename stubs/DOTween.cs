@@ -92,7 +92,6 @@ namespace DG.Tweening
 
         private static void Run(Tween t, float dt)
         {
-            if (!running.Contains(t)) return;
             t.elapsed += dt;
             if (t.elapsed < t.delay) return;
             if (!t.started)

@@ -215,9 +215,17 @@ namespace UnityEngine
             co.resumeAt = wait != null ? Time.time + wait.seconds : Time.time + 0.0001f;
         }
 
+        private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+
         private static void Invoke(MonoBehaviour mb, string method)
         {
-            MethodInfo m = mb.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            // looked up once a type, as the engine does: most behaviours have no Update
+            MethodInfo m;
+            if (!messages.TryGetValue((mb.GetType(), method), out m))
+            {
+                m = mb.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                messages[(mb.GetType(), method)] = m;
+            }
             if (m != null) m.Invoke(mb, null);
         }
     }

@@ -108,7 +108,7 @@ namespace Game.Tests
         public void TheLastRoundsEndOffersTheMatchRecord()
         {
             string output = HostSession.Run(new[] { "login" },
-                "srv 3 31 i:200001 i:1 b:0 i:10 i:8 i:8\n" + System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "sessions", "seated.txt")) +
+                "srv 3 31 i:200001 i:1 b:0 i:10 i:8 i:8\n" + HostSession.Session("seated") +
                 "\nsrv 4 49 b:0 b:0 b:0 b:0 b:0 b:0 b:0 b:0 b:0 b:0 b:0\nwait 2\nshow UIRoot/game_Main");
             string screen = HostSession.After(output, "> show");
             Assert.Contains("UIRoot/game_Main/root/btn_zhanji [btn_zhanji]", screen);

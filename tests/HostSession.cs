@@ -17,7 +17,7 @@ namespace Game.Tests
             StringBuilder session = new StringBuilder();
             foreach (string name in prelude)
             {
-                session.AppendLine(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sessions", name + ".txt")));
+                session.AppendLine(Session(name));
             }
             session.AppendLine(commands);
             string file = Path.GetTempFileName();
@@ -36,6 +36,12 @@ namespace Game.Tests
                 Assert.True(expectedExit == host.ExitCode, "exit " + host.ExitCode + "\n" + output);
                 return output;
             }
+        }
+
+        /// <summary>A session file of tests/sessions.</summary>
+        public static string Session(string name)
+        {
+            return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sessions", name + ".txt"));
         }
 
         public static string Run(string commands, int expectedExit = 0)

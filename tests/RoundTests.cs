@@ -11,7 +11,7 @@ namespace Game.Tests
         [Fact]
         public void TheDealStandsMyHandSortedAndTheOthersFaceDown()
         {
-            string output = HostSession.Run(new[] { "login", "room", "seated" }, "srv 4 1 b:2 b:20\n" + System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "sessions", "dealt.txt")) + "\nshow");
+            string output = HostSession.Run(new[] { "login", "room", "seated" }, "srv 4 1 b:2 b:20\n" + HostSession.Session("dealt") + "\nshow");
             Assert.Contains("client 4_10 00", output);
             Assert.Contains("sound begin", output);
             string screen = HostSession.After(output, "> show");

@@ -24,7 +24,6 @@ namespace telrelia
         public bool IsLaizi;
         public bool IsTingFlag;
         public MjColor Color = MjColor.normal;
-        public MjAni CurrAni;
 
         public event MjClick eventPai;
 
@@ -221,7 +220,6 @@ namespace telrelia
 
         public void PlayAni(MjAni ani, bool back = false)
         {
-            CurrAni = ani;
             if (ani == MjAni.mjDaopai)
             {
                 // 倒牌：牌面朝上躺下
