@@ -10,7 +10,8 @@ namespace Game.Tests
         [Fact]
         public void ReplayARoundFromTheDealToTheEnd()
         {
-            string output = HostSession.Run(Recorded, "replay 200001 3\nshow UIRoot\nwait 9\nshow GameRunObj/root/keyPoint\nwait 14\nshow");
+            string output = HostSession.Run(Recorded, "replay 200001 3\nshow UIRoot\nwait 9\nshow GameRunObj/root/keyPoint\nwait 1.4\nshow GameRunObj/root/keyPoint/tHands2\n" +
+                "wait 4.4\nshow GameRunObj/root/keyPoint/tHands1\nwait 8.2\nshow");
             string header = HostSession.After(output.Substring(0, output.IndexOf("> wait 9")), "> show");
             Assert.Contains("UIRoot/game_Main/root/lb_replay \"回放 房号123456\"", header);
             Assert.Contains("UIRoot/game_Main/root/lb_ju \"第3/8局\"", header);
@@ -19,12 +20,15 @@ namespace Game.Tests
             Assert.Contains("userInfo/1/user/lb_fen \"100\"", header);
             Assert.Contains("userInfo/1/user/sp_zhuang ()", header);
             // the recorded hands face up, south's first discard
-            string dealt = HostSession.After(output.Substring(0, output.IndexOf("> wait 14")), "> show");
+            string dealt = HostSession.After(output.Substring(0, output.IndexOf("> wait 1.4")), "> show");
             Assert.Contains("tHands0 tiles: 32 32 21 22 23 10 11 12 13 13 13 1 1\n", dealt);
             Assert.Contains("tHands3 tiles: 4 4 4 4 4 4 4 4 4 4 4 4 4\n", dealt);
             Assert.Contains("tDachu1 tiles: 5\n", dealt);
             Assert.Contains("sound begin", output);
             Assert.Contains("sound 1_2_0_5", output);
+            // the others' draws stand in their hands until they let them go
+            Assert.Contains("tHands2 tiles: 3 3 3 3 3 3 3 3 3 3 3 3 3 32\n", HostSession.After(output, "> show GameRunObj/root/keyPoint/tHands2"));
+            Assert.Contains("tHands1 tiles: 33 34 35 24 25 26 15 15 15 16 17 18 5 1\n", HostSession.After(output, "> show GameRunObj/root/keyPoint/tHands1"));
             // the peng, the ting, the hu and the score
             Assert.Contains("sound 1_8_0_52", output);
             Assert.Contains("sound 1_8_0_60", output);
@@ -33,6 +37,8 @@ namespace Game.Tests
             string end = HostSession.After(output, "> show");
             Assert.Contains("tCpg0 tiles: 32 32 32\n", end);
             Assert.Contains("tHands0 tiles: 21 22 23 10 11 12 13 13 13 1 1\n", end);
+            Assert.Contains("tHands1 tiles: 33 34 35 24 25 26 15 15 15 16 17 18 5\n", end);
+            Assert.Contains("tHands2 tiles: 3 3 3 3 3 3 3 3 3 3 3 3 3\n", end);
             Assert.Contains("userInfo/0/user/lb_fen \"130\"", end);
             Assert.Contains("userInfo/1/user/lb_fen \"70\"", end);
             // the rest of the wall on the discards, then the end's effect

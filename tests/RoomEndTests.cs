@@ -101,9 +101,15 @@ namespace Game.Tests
         public void BackToTheHall()
         {
             string output = HostSession.Run(new[] { "login", "room", "seated", "record" },
-                "srv 3 39 b:0 t16:\"\"\nclick UIRoot/game_Main/root/btn_zhanji\nspeak 1002\nclick UIRoot/dand_zhanji/root/btn_back\nexpect 3 33\nsrv 3 33 b:0\nshow UIRoot");
+                "srv 3 39 b:0 t16:\"\"\nclick UIRoot/game_Main/root/btn_zhanji\nspeak 1002\nclick UIRoot/dand_zhanji/root/btn_back\nexpect 3 33\nsrv 3 33 b:0\nshow UIRoot\n" +
+                "srv 3 31 i:200002 i:2 b:0 i:10 i:1 i:8\nshow UIRoot");
             Assert.Contains("client 3_33 410D030001", output);
-            Assert.Equal("UIRoot/hall_main/bg [hall_main]", HostSession.After(output, "> show").Split('\n')[1].Trim());
+            Assert.Equal("UIRoot/hall_main/bg [hall_main]", HostSession.After(output.Substring(0, output.IndexOf("> srv 3 31 i:200002")), "> show").Split('\n')[1].Trim());
+            // the next room: the table without the hall or the last room's button
+            string next = HostSession.After(output, "> show");
+            Assert.Contains("UIRoot/dand_Indesk/root/sp_site0 (button)", next);
+            Assert.DoesNotContain("hall_main", next);
+            Assert.DoesNotContain("btn_zhanji", next);
         }
     }
 }

@@ -115,7 +115,14 @@ namespace telrelia
         public bool To3D
         {
             get { return !to2D; }
-            set { to2D = !value; }
+            set
+            {
+                to2D = !value;
+                if (value)
+                {
+                    gameObject.SetActive(true);
+                }
+            }
         }
 
         public void SetParent(Transform parent, sbyte owner)

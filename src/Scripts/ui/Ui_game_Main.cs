@@ -77,6 +77,7 @@ namespace telrelia
         public override void Show()
         {
             base.Show();
+            HideBtns();
             lb_replay.gameObject.SetActive(false);
             SetJushu();
         }

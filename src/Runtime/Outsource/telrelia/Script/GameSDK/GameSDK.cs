@@ -192,6 +192,7 @@ namespace telrelia
 
 		private void event_EnterRoom(int val)
         {			
+			Ui_hall_main.StaticHide();
 			G_Init();
 			
 			if (DeskHelper.Self.MySite < 0)
