@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): only the members that the project's code calls.
-// Scenes and prefabs are not here: Transform.Find/FindChild make a blank child for each missing step
-// of a path, and GetComponent<T> adds a T to an object that has none. EngineLoop.Frame advances the
+// Scenes and prefabs are not here: GameObject.Find makes a blank root when none has the name,
+// Transform.Find/FindChild a blank child for each missing step of a path, and GetComponent<T> adds a
+// T to an object that has none. EngineLoop.Frame advances the
 // game clock by one frame: Start/Update of active behaviours, coroutines and DOTween tweens.
 using System;
 using System.Collections;
@@ -36,6 +37,13 @@ namespace UnityEngine
             this.name = name;
             transform = new Transform(this);
             Roots.Add(this);
+        }
+
+        /// <summary>The scene's active root of that name; a blank one when the scene has none.</summary>
+        public static GameObject Find(string name)
+        {
+            GameObject found = Roots.Find(g => g.name == name && g.activeSelf);
+            return found ?? new GameObject(name);
         }
 
         public GameObject gameObject { get { return this; } }

@@ -29,7 +29,7 @@ namespace Game.Tests
             // the others' draws stand in their hands until they let them go
             Assert.Contains("tHands2 tiles: 3 3 3 3 3 3 3 3 3 3 3 3 3 32\n", HostSession.After(output, "> show GameRunObj/root/keyPoint/tHands2"));
             Assert.Contains("tHands1 tiles: 33 34 35 24 25 26 15 15 15 16 17 18 5 1\n", HostSession.After(output, "> show GameRunObj/root/keyPoint/tHands1"));
-            // the peng, the ting, the hu and the score
+            // the peng, the ting, west's false hu, then the hu and the score
             Assert.Contains("sound 1_8_0_52", output);
             Assert.Contains("sound 1_8_0_60", output);
             Assert.Contains("sound 1_8_0_54", output);

@@ -10,7 +10,7 @@ namespace telrelia
         #region Singleton
         private GameRunObj()
         {
-            Tranself = new GameObject("GameRunObj").transform;
+            Tranself = GameObject.Find("GameRunObj").transform;
             root = Tranself.Find("root");
         }
 

@@ -16,7 +16,7 @@ namespace telrelia
         {
             if (uiRoot == null)
             {
-                uiRoot = new GameObject("UIRoot").transform;
+                uiRoot = GameObject.Find("UIRoot").transform;
             }
             TranSelf = uiRoot.Find(formName);
             TranSelf.gameObject.SetActive(false);

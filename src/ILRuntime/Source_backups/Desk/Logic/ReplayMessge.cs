@@ -355,6 +355,7 @@ namespace telrelia
                 case _PaiOper.ZHAHU:
                     {
                         _PaiArr.ReColor();
+                        currRunState = runStata.oper;
                         break;
                     }
                 case _PaiOper.SUANFEN:
