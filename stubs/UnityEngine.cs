@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): only the members that the project's code calls.
 // Scenes and prefabs are not here: GameObject.Find makes a blank root when none has the name,
 // Transform.Find/FindChild a blank child for each missing step of a path, and GetComponent<T> adds a
-// T to an object that has none. EngineLoop.Frame advances the
-// game clock by one frame: Start/Update of active behaviours, coroutines and DOTween tweens.
+// T to an object that has none. EngineLoop.Frame advances the game clock by one frame: Start/Update
+// of active behaviours, coroutines and DOTween tweens.
 using System;
 using System.Collections;
 using System.Collections.Generic;
