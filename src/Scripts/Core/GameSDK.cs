@@ -1244,28 +1244,28 @@ namespace telrelia
 			}
 
 			
-			SByte currPlayerSite = 0;
+			SByte myPaiVal = 0;
 			if (DeskHelper.Self.MySite > -1 && reconnect_oper != null)
             {
 				if (reconnect_oper.oper == _PaiOper.FAPAI_2 && reconnect_oper.site == DeskHelper.Self.MySite)
 				{
-					currPlayerSite = reconnect_oper.pai_val;
+					myPaiVal = reconnect_oper.pai_val;
 				}
 				else if(reconnect_oper.oper == _PaiOper.DAPAI_FIR && reconnect_oper.site == DeskHelper.Self.MySite)
 				{
-					currPlayerSite = _HandsPai.Self.MyLastPaiVal;
+					myPaiVal = _HandsPai.Self.MyLastPaiVal;
 				}
 				else if (reconnect_oper.oper == _PaiOper.HAIDILAO && reconnect_oper.site == DeskHelper.Self.MySite)
 				{
-					currPlayerSite = reconnect_oper.pai_val;
+					myPaiVal = reconnect_oper.pai_val;
 				}
-				SByte[] handspaicontoll = new sbyte[46];
-				Array.Copy(CurrAiPlayer.HandsPai, handspaicontoll, 46);
-				if (currPlayerSite > 0)
+				SByte[] handsPaiCount = new sbyte[46];
+				Array.Copy(CurrAiPlayer.HandsPai, handsPaiCount, 46);
+				if (myPaiVal > 0)
 				{
-				handspaicontoll[currPlayerSite]--;
+				handsPaiCount[myPaiVal]--;
 				}
-				DeskData.Self.CanHuArr = _MJHelper.Self.GetTingList(handspaicontoll);
+				DeskData.Self.CanHuArr = _MJHelper.Self.GetTingList(handsPaiCount);
 				Ui_game_Main.Self.ShowSp_Ting();
 			}
 
@@ -1307,7 +1307,7 @@ namespace telrelia
                         }
                         else
                         {
-							CurrAiPlayer.CheckOperSelf(currPlayerSite);
+							CurrAiPlayer.CheckOperSelf(myPaiVal);
 						}
 						
 						Ui_dand_uiGameOper.Self.ShowOper();

@@ -28,10 +28,10 @@ namespace telrelia
             this.currBfid = callBfid;
             currju = callcurrju;
             currbf_Record = GlobalData.Self.CurrRecordArr.arr[callBfid];
-            byte[] replayData = GlobalData.Self.CurrRecordArr.arr[callBfid].replayData[callcurrju];
+            byte[] recordBytes = GlobalData.Self.CurrRecordArr.arr[callBfid].replayData[callcurrju];
             MessageDate message = new MessageDate();
             message.InitMessageHead(1, 1, 4096, 0, 0);
-            message.WriteDate(replayData);
+            message.WriteDate(recordBytes);
             this.replayData = new ReplayData();
             long n64_time = message.ReadInt64();
             short n16_index = message.ReadInt16();
@@ -60,17 +60,17 @@ namespace telrelia
             Int16 operCount = message.ReadInt16();
             for (int i = 0; i < operCount; i++)
             {
-                sbyte site;
-                short pai_val;
+                sbyte paival;
+                short paiindex;
                 sbyte oper;
-                sbyte pai_Idx;
+                sbyte site;
                 sbyte hold;
-                site = message.ReadSByte();
-                pai_val = message.ReadByte();
+                paival = message.ReadSByte();
+                paiindex = message.ReadByte();
                 oper = message.ReadSByte();
-                pai_Idx = message.ReadSByte();
+                site = message.ReadSByte();
                 hold = message.ReadSByte();
-                this.replayData.operList.Add(new Reconnect_oper(site, pai_val, oper, pai_Idx, hold));
+                this.replayData.operList.Add(new Reconnect_oper(paival, paiindex, oper, site, hold));
             }
 
             Int16 leftcount = message.ReadInt16();
@@ -447,14 +447,14 @@ namespace telrelia
             yield return new WaitForSeconds(0.5f);
             if (DeskData.Self.CurrHuSite > -1)
             {
-                _HandsPai.Self.Repaly_PlayEnd(DeskData.Self.CurrHuSite, true);
+                _HandsPai.Self.Replay_PlayEnd(DeskData.Self.CurrHuSite, true);
             }
             yield return new WaitForSeconds(0.5f);
             for (sbyte i = 0; i < 4; i++)
             {
                 if (i != DeskData.Self.CurrHuSite)
                 {
-                    _HandsPai.Self.Repaly_PlayEnd(i, false);
+                    _HandsPai.Self.Replay_PlayEnd(i, false);
                 }
             }
             yield return new WaitForSeconds(0.5f);

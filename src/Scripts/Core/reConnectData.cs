@@ -465,9 +465,9 @@ namespace telrelia
         {
             sbyte sSite = msg.ReadSByte();
             sbyte result = msg.ReadSByte();
-            sbyte jifenszie = msg.ReadSByte();
-            int[] jifenarr = new int[jifenszie];
-            for (sbyte tmpS = 0; tmpS < jifenszie; tmpS++)
+            sbyte jifensize = msg.ReadSByte();
+            int[] jifenarr = new int[jifensize];
+            for (sbyte tmpS = 0; tmpS < jifensize; tmpS++)
             {
                 jifenarr[tmpS] = msg.ReadInt32();
                 msg.ReadInt16();

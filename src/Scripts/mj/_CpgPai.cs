@@ -662,7 +662,7 @@ namespace telrelia
 		/// <param name="paiOwn">牌的来源</param>
 		public void ReShowOper(sbyte site, sbyte paival, _PaiOper paioper, sbyte paiOwn)
 		{
-			List<Majiang> AllPai1 = AllPai[site];
+			List<Majiang> sitePai = AllPai[site];
 
 			// 位置也需要根据自己的吃碰之前有几个操作，如果没有，就全部是0
 			int currIndex = currOper[site].Count*cnOperPai;
@@ -671,9 +671,9 @@ namespace telrelia
 			switch(paioper)
 			{
 			case _PaiOper.CHI_L:
-				AllPai1[currIndex].PaiVal = paival;
-				AllPai1[currIndex+1].PaiVal = (sbyte)(paival+1);
-				AllPai1[currIndex+2].PaiVal = (sbyte)(paival+2);
+				sitePai[currIndex].PaiVal = paival;
+				sitePai[currIndex+1].PaiVal = (sbyte)(paival+1);
+				sitePai[currIndex+2].PaiVal = (sbyte)(paival+2);
 
 				currOper[site].Add(new _PlayerOper(site,paioper,paival,0));
 
@@ -682,16 +682,16 @@ namespace telrelia
 				{
 					for(int i = 0; i<operNum; i++)
 					{
-						AllPai1[currIndex + i].Visible = true;
+						sitePai[currIndex + i].Visible = true;
 					}
 				}
-				AllPai1[currIndex].From = paiOwn;
+				sitePai[currIndex].From = paiOwn;
 
 				break;
 			case _PaiOper.CHI_M:
-				AllPai1[currIndex].PaiVal = (sbyte)(paival+1);
-				AllPai1[currIndex+1].PaiVal = paival;
-				AllPai1[currIndex+2].PaiVal = (sbyte)(paival+2);
+				sitePai[currIndex].PaiVal = (sbyte)(paival+1);
+				sitePai[currIndex+1].PaiVal = paival;
+				sitePai[currIndex+2].PaiVal = (sbyte)(paival+2);
 				currOper[site].Add(new _PlayerOper(site,paioper,paival,0));
 				
 				operNum = 3;
@@ -699,15 +699,15 @@ namespace telrelia
 				{
 					for(int i = 0; i<operNum; i++)
 					{
-						AllPai1[currIndex + i].Visible = true;
+						sitePai[currIndex + i].Visible = true;
 					}
 				}
-				AllPai1[currIndex].From = paiOwn;
+				sitePai[currIndex].From = paiOwn;
 				break;
 			case _PaiOper.CHI_R:
-				AllPai1[currIndex].PaiVal = (sbyte)(paival+2);
-				AllPai1[currIndex+1].PaiVal = paival;
-				AllPai1[currIndex+2].PaiVal = (sbyte)(paival+1);
+				sitePai[currIndex].PaiVal = (sbyte)(paival+2);
+				sitePai[currIndex+1].PaiVal = paival;
+				sitePai[currIndex+2].PaiVal = (sbyte)(paival+1);
 				currOper[site].Add(new _PlayerOper(site,paioper,paival,0));
 				
 				operNum = 3;
@@ -715,15 +715,15 @@ namespace telrelia
 				{
 					for(int i = 0; i<operNum; i++)
 					{
-						AllPai1[currIndex + i].Visible = true;
+						sitePai[currIndex + i].Visible = true;
 					}
 				}
-				AllPai1[currIndex].From = paiOwn;
+				sitePai[currIndex].From = paiOwn;
 				break;
 			case _PaiOper.PENG:
-				AllPai1[currIndex].PaiVal = paival;
-				AllPai1[currIndex+1].PaiVal = paival;
-				AllPai1[currIndex+2].PaiVal = paival;
+				sitePai[currIndex].PaiVal = paival;
+				sitePai[currIndex+1].PaiVal = paival;
+				sitePai[currIndex+2].PaiVal = paival;
 				currOper[site].Add(new _PlayerOper(site,paioper,paival,0));
 				
 				operNum = 3;
@@ -731,17 +731,17 @@ namespace telrelia
 				{
 					for(int i = 0; i<operNum; i++)
 					{
-						AllPai1[currIndex + i].Visible = true;
+						sitePai[currIndex + i].Visible = true;
 					}
 				}
-				AllPai1[currIndex+1].From = paiOwn;
+				sitePai[currIndex+1].From = paiOwn;
 
 				break;
 			case _PaiOper.MGANG:
-				AllPai1[currIndex].PaiVal = paival;
-				AllPai1[currIndex+1].PaiVal = paival;
-				AllPai1[currIndex+2].PaiVal = paival;
-				AllPai1[currIndex+3].PaiVal = paival;
+				sitePai[currIndex].PaiVal = paival;
+				sitePai[currIndex+1].PaiVal = paival;
+				sitePai[currIndex+2].PaiVal = paival;
+				sitePai[currIndex+3].PaiVal = paival;
 				currOper[site].Add(new _PlayerOper(site,paioper,paival,0));
 				
 				operNum = 4;
@@ -749,10 +749,10 @@ namespace telrelia
 				{
 					for(int i = 0; i<operNum; i++)
 					{
-						AllPai1[currIndex + i].Visible = true;
+						sitePai[currIndex + i].Visible = true;
 					}
 				}
-				AllPai1[currIndex+3].From = paiOwn;
+				sitePai[currIndex+3].From = paiOwn;
 				
 				break;
 			case _PaiOper.BGANG:
@@ -766,20 +766,20 @@ namespace telrelia
 						currOper[site][i].PaiOper = paioper;
 						int currIndex1 = i*cnOperPai+3;
 
-						AllPai1[currIndex1].PaiVal = paival;
-						AllPai1[currIndex1].Visible = true;
+						sitePai[currIndex1].PaiVal = paival;
+						sitePai[currIndex1].Visible = true;
 						
-						_PaiArr.CurrDachuPai = AllPai1[currIndex1];
+						_PaiArr.CurrDachuPai = sitePai[currIndex1];
 						
 						break;
 					}
 				}
 				break;
 			case _PaiOper.AGANG:
-				AllPai1[currIndex].PaiVal = paival;
-				AllPai1[currIndex+1].PaiVal = paival;
-				AllPai1[currIndex+2].PaiVal = paival;
-				AllPai1[currIndex+3].PaiVal = paival;
+				sitePai[currIndex].PaiVal = paival;
+				sitePai[currIndex+1].PaiVal = paival;
+				sitePai[currIndex+2].PaiVal = paival;
+				sitePai[currIndex+3].PaiVal = paival;
 				currOper[site].Add(new _PlayerOper(site,paioper,paival,0));
 
 				operNum = 4;
@@ -787,8 +787,8 @@ namespace telrelia
 				{
 					for(int i = 0; i<operNum; i++)
 					{
-						AllPai1[currIndex + i].Visible = true;
-						AllPai1[currIndex + i].TurnRound = true;
+						sitePai[currIndex + i].Visible = true;
+						sitePai[currIndex + i].TurnRound = true;
 					}
 				}
 				if(site == DeskHelper.Self.MySite) {

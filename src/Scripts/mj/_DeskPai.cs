@@ -185,10 +185,10 @@ namespace telrelia
             {
                 zhengmian = saizi[1];
             }
-            int setIntex = GetFaPaiSite(zhuangSite);
+            int setIndex = GetFaPaiSite(zhuangSite);
             int startIndex = 16 - saiziNum;
             int setStartIndex = 0;
-            switch (setIntex)
+            switch (setIndex)
             {
                 case 0:
                     setStartIndex = 0;

@@ -719,7 +719,7 @@ namespace telrelia
             PlaySound("daopai", 0.2f);
         }
 
-        public void Repaly_PlayEnd(sbyte playerSite, bool start1)
+        public void Replay_PlayEnd(sbyte playerSite, bool start1)
         {
             keyPoint[0].localRotation = Quaternion.Euler(new Vector3(90, 0, 0));
             keyPoint[1].localRotation = Quaternion.Euler(new Vector3(90, -90, 0));
@@ -948,16 +948,16 @@ namespace telrelia
 
         public void Replay_SetPlayerHandsPai(sbyte zhuangSite, List<IndexPai> paiArr)
         {
-            int[] nn = new int[4];
+            int[] handsIdx = new int[4];
             for (int i = 0; i < 4; i++)
             {
-                nn[i] = 1;
+                handsIdx[i] = 1;
             }
-            nn[(int)zhuangSite] = 0;
+            handsIdx[(int)zhuangSite] = 0;
             foreach (IndexPai I in paiArr)
             {
-                AllPai[(int)I.playerSite][nn[(int)I.playerSite]].PaiVal = I.paiVal;
-                nn[(int)I.playerSite]++;
+                AllPai[(int)I.playerSite][handsIdx[(int)I.playerSite]].PaiVal = I.paiVal;
+                handsIdx[(int)I.playerSite]++;
             }
         }
 

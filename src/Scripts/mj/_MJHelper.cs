@@ -260,7 +260,7 @@ namespace telrelia {
 			if(DeskData.Self.isTingpai[site]){
 				return opers;
 			}
-			Dictionary<sbyte, List<sbyte>> allcout = new Dictionary<sbyte, List<sbyte>>();
+			Dictionary<sbyte, List<sbyte>> canDachuTingDic = new Dictionary<sbyte, List<sbyte>>();
 			sbyte[] pailib = new sbyte[cnMaxMajiang];
 			sbyte[] getPailib = new sbyte[cnMaxMajiang];
 			Array.Copy(handspai, pailib, cnMaxMajiang);
@@ -272,7 +272,7 @@ namespace telrelia {
 					if(count.Count != 0){
 						foreach(sbyte k in count){
 							if(needPaiTing.Contains(k)){
-								allcout.Add(i, count);
+								canDachuTingDic.Add(i, count);
 								break;
 							}
 						}
@@ -280,8 +280,8 @@ namespace telrelia {
 				}
 			}
 			
-			if(allcout.Count>0){
-				DeskData.Self.CanDachuTingDic = allcout;
+			if(canDachuTingDic.Count>0){
+				DeskData.Self.CanDachuTingDic = canDachuTingDic;
 				opers.Add(new _PlayerOper(site,_PaiOper.TING,0));
 			}else{
 				DeskData.Self.CanDachuTingDic.Clear();
@@ -328,7 +328,7 @@ namespace telrelia {
 		
 		public List<sbyte> GetTingList(sbyte[] handspai)
 		{
-			List<sbyte> TingLrrist = new List<sbyte>();
+			List<sbyte> TingList = new List<sbyte>();
 			sbyte[] _handspai = new sbyte[cnMaxMajiang];
 			
 			sbyte[] nearpai = getNearPai(handspai);
@@ -337,19 +337,19 @@ namespace telrelia {
 				Array.Copy(handspai, _handspai, cnMaxMajiang);
 				_handspai[i]+=1;
 				if(CanHu(_handspai,-1)){
-					TingLrrist.Add(i);
+					TingList.Add(i);
 				}
 			}
-			return TingLrrist;
+			return TingList;
 		}
 		
 		//================================================================================================
 		///检查听牌
 		//================================================================================================
-		private bool CheckHuArr(sbyte[] hanspai, List<sbyte> huarr){
+		private bool CheckHuArr(sbyte[] handspai, List<sbyte> huarr){
 			bool flg = false;
 			sbyte[] _handsPai = new sbyte[cnMaxMajiang];
-			Array.Copy(hanspai, _handsPai, cnMaxMajiang);
+			Array.Copy(handspai, _handsPai, cnMaxMajiang);
 			_handsPai[AnyMajiang]++;
 			if(CanHu(_handsPai,0)){
 				return true;

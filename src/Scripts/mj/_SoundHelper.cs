@@ -42,7 +42,7 @@ namespace telrelia
 		}
 		
 		///玩家说话，需要播放相应的提示语音
-		public void PlayVocie(sbyte siteId,sbyte val){
+		public void PlayVoice(sbyte siteId,sbyte val){
 			string index = GetSoundIndex(siteId);
 			string value = string.Format("2_{0}_{1}_{2}",index,SoundType,val);
 			SoundHelper.Self.PlaySound(value,2,1f,1.5f);

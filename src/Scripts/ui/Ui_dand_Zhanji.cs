@@ -46,7 +46,7 @@ namespace telrelia
         /// <summary>
         /// 底分
         /// </summary>
-        private UILabel lb_difnen;
+        private UILabel lb_difen;
         /// <summary>
         /// 局数
         /// </summary>
@@ -97,7 +97,7 @@ namespace telrelia
             lb_roomNumber = TranSelf.FindChild("root/info/lbid").GetComponent<UILabel>();
             //lb_fangzhu
             lb_fangzhu = TranSelf.FindChild("root/info/lbname").GetComponent<UILabel>();
-            lb_difnen = TranSelf.FindChild("root/info/lbdifen").GetComponent<UILabel>();
+            lb_difen = TranSelf.FindChild("root/info/lbdifen").GetComponent<UILabel>();
             lb_ju = TranSelf.FindChild("root/info/lbju").GetComponent<UILabel>();
             lb_wanfa = TranSelf.FindChild("root/info/lbwanfa").GetComponent<UILabel>();
 
@@ -167,16 +167,16 @@ namespace telrelia
                     lb_fangzhu.gameObject.SetActive(true);
                 }
                 //显示底分
-                lb_difnen.text = tmpRecord.dijin.ToString();
+                lb_difen.text = tmpRecord.dijin.ToString();
                 //显示局数
                 lb_ju.text = tmpRecord.currju.ToString();
                 //显示玩法
-                string diceRule = string.Empty;
-                diceRule += ((tmpRecord.rule2 & 1) == 1) ? "[一家炮]" : "[三家炮]";
-                diceRule += ((tmpRecord.rule2 & 2) == 2) ? "[不带夹胡]" : "[带夹胡]";
-                diceRule += ((tmpRecord.rule2 & 4) == 4) ? "[不带彩杠]" : "[带彩杠]";
-                diceRule += ((tmpRecord.rule2 & 8) == 8) ? "[抓闭门]" : "[不抓闭门]";
-                lb_wanfa.text = diceRule;
+                string wanfaRule = string.Empty;
+                wanfaRule += ((tmpRecord.rule2 & 1) == 1) ? "[一家炮]" : "[三家炮]";
+                wanfaRule += ((tmpRecord.rule2 & 2) == 2) ? "[不带夹胡]" : "[带夹胡]";
+                wanfaRule += ((tmpRecord.rule2 & 4) == 4) ? "[不带彩杠]" : "[带彩杠]";
+                wanfaRule += ((tmpRecord.rule2 & 8) == 8) ? "[抓闭门]" : "[不抓闭门]";
+                lb_wanfa.text = wanfaRule;
                 //显示战绩界面
                 List<user_Record> tmpUser_GrecordSortList = new List<user_Record>();
                 tmpUser_GrecordSortList.AddRange(tmpRecord.uarr.Values);

@@ -14,7 +14,7 @@ namespace telrelia
         public sbyte CurrOperIdx = -1;
 
         private Ui_userItem[] ui_userItemArr;
-        private GameObject[] obj_netStata;
+        private GameObject[] obj_netState;
         private UISprite[] sp_userBegin;
         private GameObject[] obj_speak;
         private UISprite[] sp_icon;
@@ -50,19 +50,19 @@ namespace telrelia
             formName = "dand_user";
             base.LoadGame();
 
-            DeskHelper.Self.PlayerChanged += even_PlayerChanged;
+            DeskHelper.Self.PlayerChanged += event_PlayerChanged;
             GlobalData.Self.GameMainBtnClick += Self_GameMainBtnClick;
 
             ui_userItemArr = new Ui_userItem[4];
             sp_userBegin = new UISprite[4];
-            obj_netStata = new GameObject[4];
+            obj_netState = new GameObject[4];
 
             for (int i = 0; i < 4; i++)
             {
                 ui_userItemArr[i] = new Ui_userItem(TranSelf.FindChild("root/userInfo/" + i));
 
                 sp_userBegin[i] = TranSelf.FindChild("root/sp_Begin/sp_begin" + i).GetComponent<UISprite>();
-                obj_netStata[i] = TranSelf.FindChild("root/sp_netstate/sp_state" + i).gameObject;
+                obj_netState[i] = TranSelf.FindChild("root/sp_netstate/sp_state" + i).gameObject;
             }
         }
         private void Self_GameMainBtnClick(int val)
@@ -80,7 +80,7 @@ namespace telrelia
             }
         }
 
-        private void even_PlayerChanged(sbyte site, Desk_Event type)
+        private void event_PlayerChanged(sbyte site, Desk_Event type)
         {
             GameUserInfo tmpUinfo = DeskHelper.Self.PlayerArr[site];
             sbyte tmpIdx = GameSDK.Self.GetIndexBySite(site);
@@ -104,13 +104,13 @@ namespace telrelia
                     SetOneUser(tmpIdx, tmpUinfo);
                     break;
                 case Desk_Event.ReadyState:
-                    SetUseReadyState(tmpIdx, tmpUinfo);
+                    SetUserReadyState(tmpIdx, tmpUinfo);
                     break;
                 case Desk_Event.NetState:
                     SetUserNetState(tmpIdx, tmpUinfo);
                     break;
                 case Desk_Event.Score:
-                    SetUseScore(tmpIdx, tmpUinfo);
+                    SetUserScore(tmpIdx, tmpUinfo);
                     break;
                 default: break;
             }
@@ -140,7 +140,7 @@ namespace telrelia
             sbyte tmpIdx1 = 0;
             tmpIdx1 = GameSDK.Self.GetIndexBySite(site);
             ui_userItemArr[tmpIdx1].SetVoice(text);
-            _SoundHelper.Self.PlayVocie(site, effid);
+            _SoundHelper.Self.PlayVoice(site, effid);
         }
 
         public void ShowFace(sbyte site, sbyte effid)
@@ -150,10 +150,10 @@ namespace telrelia
             ui_userItemArr[tmpIdx1].ShowFace(effid);
         }
 
-        public void ShowEff(sbyte formsite, sbyte tosite, sbyte effid)
+        public void ShowEff(sbyte fromsite, sbyte tosite, sbyte effid)
         {
             sbyte tmpIdx1 = 0, tmpIdx2 = 0;
-            tmpIdx1 = GameSDK.Self.GetIndexBySite(formsite);
+            tmpIdx1 = GameSDK.Self.GetIndexBySite(fromsite);
             tmpIdx2 = GameSDK.Self.GetIndexBySite(tosite);
 
             ui_userItemArr[tmpIdx2].ShowEff(tmpIdx1, tmpIdx2, effid);
@@ -163,15 +163,15 @@ namespace telrelia
         {
             if (gameUserInfo == null)
             {
-                obj_netStata[idx].gameObject.SetActive(false);
+                obj_netState[idx].gameObject.SetActive(false);
             }
             else
             {
-                obj_netStata[idx].gameObject.SetActive(gameUserInfo.netState == PlayerNetState.Offline);
+                obj_netState[idx].gameObject.SetActive(gameUserInfo.netState == PlayerNetState.Offline);
             }
         }
 
-        private void SetUseReadyState(sbyte idx, GameUserInfo gameUserInfo)
+        private void SetUserReadyState(sbyte idx, GameUserInfo gameUserInfo)
         {
             if (gameUserInfo == null)
             {
@@ -183,14 +183,14 @@ namespace telrelia
             }
         }
 
-        private void SetUseScore(sbyte idx, GameUserInfo gameUserInfo)
+        private void SetUserScore(sbyte idx, GameUserInfo gameUserInfo)
         {
             ui_userItemArr[idx].SetJifen(gameUserInfo);
         }
 
         private void SetOneUser(sbyte idx, GameUserInfo gameUserInfo)
         {
-            SetUseReadyState(idx, gameUserInfo);
+            SetUserReadyState(idx, gameUserInfo);
             SetUserNetState(idx, gameUserInfo);
             ui_userItemArr[idx].SetInfo(gameUserInfo);
         }
@@ -200,7 +200,7 @@ namespace telrelia
             for (sbyte i = 0; i < 4; i++)
             {
                 sbyte tmpIdx = GameSDK.Self.GetIndexBySite(i);
-                SetUseReadyState(tmpIdx, DeskHelper.Self.PlayerArr[i]);
+                SetUserReadyState(tmpIdx, DeskHelper.Self.PlayerArr[i]);
                 SetUserNetState(tmpIdx, DeskHelper.Self.PlayerArr[i]);
                 ui_userItemArr[tmpIdx].SetInfo(DeskHelper.Self.PlayerArr[i]);
             }
@@ -266,7 +266,7 @@ namespace telrelia
             for (sbyte i = 0; i < 4; i++)
             {
                 sbyte tmpIdx = GameSDK.Self.GetIndexBySite(i);
-                SetUseReadyState(tmpIdx, null);
+                SetUserReadyState(tmpIdx, null);
                 SetUserNetState(tmpIdx, null);
                 ui_userItemArr[tmpIdx].SetReplayInfo(tmpUserArr[i], jifenArr[i]);
                 ui_userItemArr[i].SetZhuang(false);
