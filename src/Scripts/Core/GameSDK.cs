@@ -104,7 +104,7 @@ namespace telrelia
 		//显示战绩
 		public void ShowZhanji(bool IsSort)
 		{
-			Ui_dand_Zhanji.Self.Show((GlobalData.Self.currBF_id).ToString(), IsSort);
+			Ui_dand_Zhanji.Self.Show(GlobalData.Self.currBF_id.ToString(), IsSort);
 		}
 
 		private void event_OverRoom(Msg_3_39 val)
@@ -584,7 +584,6 @@ namespace telrelia
 
 			yield return new WaitForSeconds(2f);
 			
-			Boolean si = true;
 			Int16 nowPaiIdx = 0;
 			SByte nowPlayerIndex = zhuangSite;
 
@@ -594,11 +593,6 @@ namespace telrelia
 				{
 					for (Int32 fapaiNum = 0; fapaiNum < 4; fapaiNum++)
 					{
-						if (si)
-						{
-							si = false;
-                        }
-            
 						_DeskPai.Self.Fapai(paiArr[nowPaiIdx].paiIndex);
 						nowPaiIdx++;
 					}
@@ -784,14 +778,8 @@ namespace telrelia
 		/// <param name="ret"></param>
 		public void AskHuCallBack(SByte ret,Int64 hutype0 = 0, Int64 hutype1 = 0, Int64 hutype2 = 0)
 		{
-			Boolean erro = false;
 			if (ret != 1)
 			{
-				erro = true;
-            }
-
-            if (erro)
-            {
 				for (int i = CurrAiPlayer.AllCanOper.Count - 1; i > -1; i--)
 				{
 					if (CurrAiPlayer.AllCanOper[i].PaiOper == _PaiOper.HU)
@@ -1012,10 +1000,8 @@ namespace telrelia
         public SByte GetLeftNumByPaiVal(SByte paiVal)
         {
 			//四减去自己的牌手牌，减去自己的牌桌面牌
-			SByte leftCount1 = 0;
-			SByte leftCount2 = 0;			
-			leftCount1 = CurrAiPlayer.HandsPai[paiVal];
-			leftCount2 = DeskData.Self.CurrDeskShow[paiVal];
+			SByte leftCount1 = CurrAiPlayer.HandsPai[paiVal];
+			SByte leftCount2 = DeskData.Self.CurrDeskShow[paiVal];
 			int tempCount = 4 - (leftCount1 + leftCount2);
 			if(tempCount > 0)
             {

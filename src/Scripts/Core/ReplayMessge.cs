@@ -220,7 +220,6 @@ namespace telrelia
                 sbyte site = replayData.operList[i].site;
                 sbyte pai_val = replayData.operList[i].pai_val;
                 short pai_index = replayData.operList[i].pai_index;
-                sbyte hold = replayData.operList[i].hold;
                 paiArr.Add(new IndexPai(site, pai_val, pai_index));
             }
 
@@ -260,7 +259,7 @@ namespace telrelia
             }
             _DeskPai.Self.Fapai(paiArr[nowPaiIdx].paiIndex);
             _DeskPai.Self.Fapai(paiArr[nowPaiIdx + 4].paiIndex);
-            _HandsPai.Self.RePlay_Fapai(paiArr[nowPaiIdx].playerSite, (sbyte)13, 1);
+            _HandsPai.Self.RePlay_Fapai(paiArr[nowPaiIdx].playerSite, 13, 1);
             _HandsPai.Self.RePlay_Fapai(paiArr[nowPaiIdx + 4].playerSite, 0, 1);
             nowPaiIdx++;
             nowPlayerIndex = (sbyte)((nowPlayerIndex + 1) % 4);
@@ -271,7 +270,7 @@ namespace telrelia
                 _DeskPai.Self.Fapai(paiArr[nowPaiIdx].paiIndex);
                 nowPaiIdx++;
 
-                _HandsPai.Self.RePlay_Fapai(nowPlayerIndex, (sbyte)13, 1);
+                _HandsPai.Self.RePlay_Fapai(nowPlayerIndex, 13, 1);
                 nowPlayerIndex = (sbyte)((nowPlayerIndex + 1) % 4);
                 yield return new WaitForSeconds(aniDeltaTime);
             }

@@ -311,7 +311,7 @@ namespace telrelia
         /// <summary>
         /// 请求碰杠胡
         /// </summary>
-        public void SendMsg_4_21(_PlayerOper playerOper, sbyte hold = (sbyte)0)
+        public void SendMsg_4_21(_PlayerOper playerOper, sbyte hold = 0)
         {
             MessageDate tmpMsg = new MessageDate();
             MessageManage.InitMessageHead(tmpMsg, 4, 21);
@@ -384,18 +384,14 @@ namespace telrelia
             for (int i = 0; i < playerSize; i++)
             {
                 sbyte _playerSite = msg.ReadSByte();
-                int aa = msg.ReadInt32();
-                int bb = msg.ReadInt32();
-                _SuanfenData.defen[_playerSite] = aa;
-                _SuanfenData.change[_playerSite] = bb;
+                _SuanfenData.defen[_playerSite] = msg.ReadInt32();
+                _SuanfenData.change[_playerSite] = msg.ReadInt32();
             }
 
             for (int i = 0; i < playerSize; i++)
             {
-                int aa = msg.ReadInt32();
-                int bb = msg.ReadInt32();
-                _SuanfenData.gangdefen[i] = aa;
-                _SuanfenData.gangchange[i] = bb;
+                _SuanfenData.gangdefen[i] = msg.ReadInt32();
+                _SuanfenData.gangchange[i] = msg.ReadInt32();
             }
 
 
@@ -512,7 +508,6 @@ namespace telrelia
                 tmpData.deskstate = CurrMsg_4_60.ReadSByte();
 
                 short leftsize = CurrMsg_4_60.ReadInt16();
-                List<sbyte> tmpPArr = new List<sbyte>();
                 for (int i = 0; i < leftsize; i++)
                 {
                     tmpData.leftArr.Add(new IndexPai(-1, CurrMsg_4_60.ReadSByte(), CurrMsg_4_60.ReadInt16()));
@@ -548,7 +543,6 @@ namespace telrelia
                 tmpData.curropt = CurrMsg_4_60.ReadSByte();
                 short doSize = CurrMsg_4_60.ReadInt16();
                 short optSize = CurrMsg_4_60.ReadInt16();
-                List<sbyte> operpaiArr = new List<sbyte>();
                 for (int i = 0; i < doSize; i++)
                 {
                     sbyte paival = CurrMsg_4_60.ReadSByte();

@@ -112,7 +112,7 @@ namespace telrelia
 			for(int i=0;i<cnLineNum;i++){
 				for(int j=0;j<cnRowNum;j++){
 					int p = (i*cnRowNum+j);
-					allPaiPos[p] = xoffset*(float)j + (-zoffset*(float)i);
+					allPaiPos[p] = xoffset*j + (-zoffset*i);
 				}
 			}
 		}
@@ -127,7 +127,7 @@ namespace telrelia
 						
 						Majiang majiangScript = ResHelper.Self.GetMajiang(); 
 						
-						majiangScript.SetParent(keyPoint[i], (sbyte)i);
+						majiangScript.SetParent(keyPoint[i], i);
 						
 						majiangScript.LocalPos = allPaiPos[p];
 

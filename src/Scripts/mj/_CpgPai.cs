@@ -130,7 +130,7 @@ namespace telrelia
 					{
 						allPaiPos[p] = allPaiPos[p-2] - yoffset;
 					}else{
-						allPaiPos[p] = xoffset*(float)(i*(cnOperNum-1)+j)+Oper_width*(float)i;
+						allPaiPos[p] = xoffset*(i*(cnOperNum-1)+j)+Oper_width*i;
 					}
 				}
 			}

@@ -87,10 +87,9 @@ namespace telrelia
         //private function initAllPai
         private void InitAllPai()
         {
-            int rowCount = cnRowNum;
             for (sbyte playerSite = 0; playerSite < 4; ++playerSite)
             {
-                for (int row = 0; row < rowCount; row++)
+                for (int row = 0; row < cnRowNum; row++)
                 {
                     for (int layer = 0; layer < 2; layer++)
                     {

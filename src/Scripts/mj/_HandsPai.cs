@@ -237,12 +237,12 @@ namespace telrelia
                 }
                 else
                 {
-                    for (int i = 0; i < AllPai[(int)playerSite].Count; i++)
+                    for (int i = 0; i < AllPai[playerSite].Count; i++)
                     {
-                        if (AllPai[(int)playerSite][i].PaiVal == val && AllPai[(int)playerSite][i].Visible)
+                        if (AllPai[playerSite][i].PaiVal == val && AllPai[playerSite][i].Visible)
                         {
-                            AllPai[(int)playerSite][i].Visible = false;
-                            PosDachuFrom = AllPai[(int)playerSite][i].transform.position + new Vector3(0, 0.5f, 0);
+                            AllPai[playerSite][i].Visible = false;
+                            PosDachuFrom = AllPai[playerSite][i].transform.position + new Vector3(0, 0.5f, 0);
                             ReColor();
                             break;
                         }
@@ -252,18 +252,18 @@ namespace telrelia
             else
             {
                 int idx = FindRndPaiHide(playerSite, 1);
-                PosDachuFrom = AllPai[(int)playerSite][idx].transform.position + new Vector3(0, 0.5f, 0);
+                PosDachuFrom = AllPai[playerSite][idx].transform.position + new Vector3(0, 0.5f, 0);
             }
         }
 
         public void Replay_Chupai(sbyte playerSite, sbyte val)
         {
-            for (int i = 0; i < AllPai[(int)playerSite].Count; i++)
+            for (int i = 0; i < AllPai[playerSite].Count; i++)
             {
-                if (AllPai[(int)playerSite][i].PaiVal == val && AllPai[(int)playerSite][i].Visible)
+                if (AllPai[playerSite][i].PaiVal == val && AllPai[playerSite][i].Visible)
                 {
-                    PosDachuFrom = AllPai[(int)playerSite][i].transform.position + new Vector3(0, 0.5f, 0);
-                    AllPai[(int)playerSite][i].Visible = false;
+                    PosDachuFrom = AllPai[playerSite][i].transform.position + new Vector3(0, 0.5f, 0);
+                    AllPai[playerSite][i].Visible = false;
                     ReColor();
                     break;
                 }
@@ -412,7 +412,7 @@ namespace telrelia
 
         void BubbleSort(sbyte playerSite)
         {
-            int count = AllPai[(int)playerSite].Count - 1;
+            int count = AllPai[playerSite].Count - 1;
             if (count > 0)
             {
                 for (int i = 0; i < count; i++)
@@ -486,7 +486,7 @@ namespace telrelia
                 case _PaiOper.CHI_M:
                     if (playerSite == DeskHelper.Self.MySite)
                     {
-                        FindAndHide((sbyte)val, playerSite);
+                        FindAndHide(val, playerSite);
                         FindAndHide((sbyte)(val + 2), playerSite);
                     }
                     else
@@ -498,7 +498,7 @@ namespace telrelia
                 case _PaiOper.CHI_R:
                     if (playerSite == DeskHelper.Self.MySite)
                     {
-                        FindAndHide((sbyte)val, playerSite);
+                        FindAndHide(val, playerSite);
                         FindAndHide((sbyte)(val + 1), playerSite);
                     }
                     else
@@ -605,12 +605,12 @@ namespace telrelia
                     break;
 
                 case _PaiOper.CHI_M:
-                    FindAndHide((sbyte)val, playerSite);
+                    FindAndHide(val, playerSite);
                     FindAndHide((sbyte)(val + 2), playerSite);
                     break;
 
                 case _PaiOper.CHI_R:
-                    FindAndHide((sbyte)val, playerSite);
+                    FindAndHide(val, playerSite);
                     FindAndHide((sbyte)(val + 1), playerSite);
                     break;
 
@@ -664,7 +664,7 @@ namespace telrelia
 
         public Majiang FindPai(sbyte pai, sbyte playerSite)
         {
-            foreach (Majiang m in this.AllPai[(int)playerSite])
+            foreach (Majiang m in this.AllPai[playerSite])
             {
                 if (m.PaiVal == pai && m.Visible)
                 {
@@ -953,11 +953,11 @@ namespace telrelia
             {
                 handsIdx[i] = 1;
             }
-            handsIdx[(int)zhuangSite] = 0;
+            handsIdx[zhuangSite] = 0;
             foreach (IndexPai I in paiArr)
             {
-                AllPai[(int)I.playerSite][handsIdx[(int)I.playerSite]].PaiVal = I.paiVal;
-                handsIdx[(int)I.playerSite]++;
+                AllPai[I.playerSite][handsIdx[I.playerSite]].PaiVal = I.paiVal;
+                handsIdx[I.playerSite]++;
             }
         }
 
@@ -1083,30 +1083,30 @@ namespace telrelia
                     FindpaiChangecol((sbyte)(pai + 2));
                     break;
                 case _PaiOper.CHI_M:
-                    FindpaiChangecol((sbyte)pai);
+                    FindpaiChangecol(pai);
                     FindpaiChangecol((sbyte)(pai + 2));
                     break;
                 case _PaiOper.CHI_R:
-                    FindpaiChangecol((sbyte)pai);
+                    FindpaiChangecol(pai);
                     FindpaiChangecol((sbyte)(pai + 1));
                     break;
 
                 case _PaiOper.PENG:
-                    FindpaiChangecol((sbyte)pai, 2);
+                    FindpaiChangecol(pai, 2);
                     break;
 
                 case _PaiOper.MGANG:
-                    FindpaiChangecol((sbyte)pai, 3);
+                    FindpaiChangecol(pai, 3);
                     break;
 
                 case _PaiOper.AGANG:
-                    FindpaiChangecol((sbyte)pai, 4);
+                    FindpaiChangecol(pai, 4);
                     break;
 
                 case _PaiOper.BGANG:
                 case _PaiOper.PIZIG:
                 case _PaiOper.LAIZIG:
-                    FindpaiChangecol((sbyte)pai);
+                    FindpaiChangecol(pai);
                     break;
 
                 default:
@@ -1152,41 +1152,41 @@ namespace telrelia
             for (sbyte p = 0; p < 4; p++)
             {
                 if (p == DeskHelper.Self.MySite) { continue; }
-                sbyte lp = lastpai[(int)p];
+                sbyte lp = lastpai[p];
                 if (lp > 0)
                 {
-                    PlayerHandpai[(int)p].Remove(lp);
-                    AllPai[(int)p].ForEach((mj) => { mj.Visible = false; });
-                    for (int i = 0; i < PlayerHandpai[(int)p].Count; i++)
+                    PlayerHandpai[p].Remove(lp);
+                    AllPai[p].ForEach((mj) => { mj.Visible = false; });
+                    for (int i = 0; i < PlayerHandpai[p].Count; i++)
                     {
-                        AllPai[(int)p][i].Visible = true;
-                        AllPai[(int)p][i].PaiVal = PlayerHandpai[(int)p][i];
+                        AllPai[p][i].Visible = true;
+                        AllPai[p][i].PaiVal = PlayerHandpai[p][i];
                     }
                     SortHandsPai(p, false, false);
                     if (lp > 0)
                     {
-                        AllPai[(int)p][0].Visible = true;
-                        AllPai[(int)p][0].PaiVal = lp;
+                        AllPai[p][0].Visible = true;
+                        AllPai[p][0].PaiVal = lp;
                     }
                 }
                 else
                 {
                     sbyte valsrc = -1;
-                    if (AllPai[(int)p][0].Visible)
+                    if (AllPai[p][0].Visible)
                     {
-                        valsrc = AllPai[(int)p][0].PaiVal;
+                        valsrc = AllPai[p][0].PaiVal;
                     }
-                    AllPai[(int)p].ForEach((mj) => { mj.Visible = false; });
-                    for (int i = 0; i < PlayerHandpai[(int)p].Count; i++)
+                    AllPai[p].ForEach((mj) => { mj.Visible = false; });
+                    for (int i = 0; i < PlayerHandpai[p].Count; i++)
                     {
-                        AllPai[(int)p][i].Visible = true;
-                        AllPai[(int)p][i].PaiVal = PlayerHandpai[(int)p][i];
+                        AllPai[p][i].Visible = true;
+                        AllPai[p][i].PaiVal = PlayerHandpai[p][i];
                     }
                     SortHandsPai(p, false, false);
                     if (valsrc > 0)
                     {
-                        AllPai[(int)p][0].Visible = true;
-                        AllPai[(int)p][0].PaiVal = valsrc;
+                        AllPai[p][0].Visible = true;
+                        AllPai[p][0].PaiVal = valsrc;
                     }
                 }
             }

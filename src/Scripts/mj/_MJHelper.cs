@@ -347,14 +347,13 @@ namespace telrelia {
 		///检查听牌
 		//================================================================================================
 		private bool CheckHuArr(sbyte[] handspai, List<sbyte> huarr){
-			bool flg = false;
 			sbyte[] _handsPai = new sbyte[cnMaxMajiang];
 			Array.Copy(handspai, _handsPai, cnMaxMajiang);
 			_handsPai[AnyMajiang]++;
 			if(CanHu(_handsPai,0)){
 				return true;
 			}
-			return flg;
+			return false;
 		}
 		
 		//================================================================================================

@@ -136,7 +136,6 @@ namespace telrelia
 
                var canOper = GameSDK.Self.GetPlayerCanOper();
                OperIndex = idx;
-               var c = new Color32(0xff, 0xff, 0xff, 0xff);
                var c1 = new Color32(0xff, 0xff, 0x00, 0xff);
                foreach (var p in paiArr)
                {

@@ -137,24 +137,21 @@ namespace telrelia
 
         public void ShowVoice(sbyte effid, sbyte site, string text)
         {
-            sbyte tmpIdx1 = 0;
-            tmpIdx1 = GameSDK.Self.GetIndexBySite(site);
+            sbyte tmpIdx1 = GameSDK.Self.GetIndexBySite(site);
             ui_userItemArr[tmpIdx1].SetVoice(text);
             _SoundHelper.Self.PlayVoice(site, effid);
         }
 
         public void ShowFace(sbyte site, sbyte effid)
         {
-            sbyte tmpIdx1 = 0;
-            tmpIdx1 = GameSDK.Self.GetIndexBySite(site);
+            sbyte tmpIdx1 = GameSDK.Self.GetIndexBySite(site);
             ui_userItemArr[tmpIdx1].ShowFace(effid);
         }
 
         public void ShowEff(sbyte fromsite, sbyte tosite, sbyte effid)
         {
-            sbyte tmpIdx1 = 0, tmpIdx2 = 0;
-            tmpIdx1 = GameSDK.Self.GetIndexBySite(fromsite);
-            tmpIdx2 = GameSDK.Self.GetIndexBySite(tosite);
+            sbyte tmpIdx1 = GameSDK.Self.GetIndexBySite(fromsite);
+            sbyte tmpIdx2 = GameSDK.Self.GetIndexBySite(tosite);
 
             ui_userItemArr[tmpIdx2].ShowEff(tmpIdx1, tmpIdx2, effid);
         }
@@ -480,7 +477,7 @@ namespace telrelia
                 sp_face.transform.localPosition = new Vector3(currAni.x, currAni.y, 0);
 
                 //設置其實位置
-                TweenTransform.Begin(sp_face.gameObject, 0f, Ui_dand_user.self.ui_userItemArr[(int)fromIdx].sp_face.transform);//其實位置設置為發起表情用戶的位置
+                TweenTransform.Begin(sp_face.gameObject, 0f, Ui_dand_user.self.ui_userItemArr[fromIdx].sp_face.transform);//其實位置設置為發起表情用戶的位置
 
                 sp_face.spriteName = string.Format("tx_{0}_0", effid);
                 TweenPosition.Begin(sp_face.gameObject, 0.5f, new Vector3(currAni.x, currAni.y, 0));
