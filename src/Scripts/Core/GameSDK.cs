@@ -1245,8 +1245,8 @@ namespace telrelia
 				{
 					myPaiVal = reconnect_oper.pai_val;
 				}
-				SByte[] handsPaiCount = new sbyte[46];
-				Array.Copy(CurrAiPlayer.HandsPai, handsPaiCount, 46);
+				SByte[] handsPaiCount = new sbyte[_MJHelper.cnMaxMajiang];
+				Array.Copy(CurrAiPlayer.HandsPai, handsPaiCount, _MJHelper.cnMaxMajiang);
 				if (myPaiVal > 0)
 				{
 				handsPaiCount[myPaiVal]--;

@@ -49,7 +49,7 @@ namespace telrelia
             IsAskingServerHu = false;
             IsChiPai = false;
             IsHaiDiLao = false;
-            Array.Clear(CurrDeskShow, 0, 46);
+            Array.Clear(CurrDeskShow, 0, _MJHelper.cnMaxMajiang);
         }
 
         public sbyte CurrMyDachu;
@@ -66,7 +66,7 @@ namespace telrelia
         public sbyte CurrPaiVal;                                  /// <summary>
         /// 记录的列表
         /// </summary>
-        public sbyte[] CurrDeskShow = new sbyte[46];      /// <summary>
+        public sbyte[] CurrDeskShow = new sbyte[_MJHelper.cnMaxMajiang];      /// <summary>
         /// 可以胡牌的值
         /// </summary>
         public List<sbyte> CanHuArr = new List<sbyte>();     /// <summary>

@@ -22,7 +22,7 @@ namespace telrelia
         public _AiPlayer(sbyte psite)
         {
             Site = psite;
-            HandsPai = new sbyte[46];
+            HandsPai = new sbyte[_MJHelper.cnMaxMajiang];
         }
 
         #endregion
@@ -30,7 +30,7 @@ namespace telrelia
 
         public void Init()
         {
-            System.Array.Clear(HandsPai, 0, 46);
+            System.Array.Clear(HandsPai, 0, _MJHelper.cnMaxMajiang);
             AllOpers.Clear();
             AllCanOper.Clear();
 
@@ -72,7 +72,7 @@ namespace telrelia
         {
             sbyte currCount = 0;
             List<sbyte> temparr = new List<sbyte>();
-            for (sbyte i = 1; i < 46; i++)
+            for (sbyte i = 1; i < _MJHelper.cnMaxMajiang; i++)
             {
                 currCount = HandsPai[i];
                 for (sbyte c = 0; c < currCount; c++)

@@ -42,7 +42,7 @@ namespace telrelia
             PaiIndex = new List<int>();
             //init data list
             AllPai = new List<Majiang>();
-            allPaiPos = new Vector3[34];
+            allPaiPos = new Vector3[cnRowNum * cnLayerNum];
             InitKeyPoint(PathArr, new Vector3[]
                 {
                     new Vector3(0, 0, 0),
@@ -66,7 +66,7 @@ namespace telrelia
             {
                 for (int layer = 0; layer < cnLayerNum; layer++)
                 {
-                    int index = row * 2 + layer;
+                    int index = row * cnLayerNum + layer;
                     allPaiPos[index] = xoffset * row + yoffset * layer + initPos;
                 }
             }
@@ -91,9 +91,9 @@ namespace telrelia
             {
                 for (int row = 0; row < cnRowNum; row++)
                 {
-                    for (int layer = 0; layer < 2; layer++)
+                    for (int layer = 0; layer < cnLayerNum; layer++)
                     {
-                        int index = row * 2 + layer;
+                        int index = row * cnLayerNum + layer;
                         Majiang pai = ResHelper.Self.GetMajiang();
                         pai.SetParent(keyPoint[playerSite], playerSite);
                         pai.LocalPos = allPaiPos[index];
@@ -207,7 +207,7 @@ namespace telrelia
             {
                 PaiIndex.Add(i);
             }
-            for (int i = 135; i > laiZiPosIndex; --i)
+            for (int i = cnNumOfAllPai - 1; i > laiZiPosIndex; --i)
             {
                 PaiIndex.Add(i);
             }
