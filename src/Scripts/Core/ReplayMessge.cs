@@ -78,8 +78,8 @@ namespace telrelia
             {
                 this.replayData.leftArr.Add(new IndexPai(-1, message.ReadSByte(), message.ReadInt16()));
             }
-            byte piaofuncount = message.ReadByte();
-            for (int i = 0; i < piaofuncount; i++)
+            byte piaofencount = message.ReadByte();
+            for (int i = 0; i < piaofencount; i++)
             {
                 int[] changefen = new int[4] { 0, 0, 0, 0 };
                 for (int j = 0; j < 4; j++)

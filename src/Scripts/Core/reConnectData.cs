@@ -287,7 +287,7 @@ namespace telrelia
             {
                 jifen[tmpSite] = msg.ReadInt32();
             }
-            int cardvalue = msg.ReadInt16();
+            int currju = msg.ReadInt16();
             sbyte laizi = msg.ReadSByte();
             DeskHelper.Self.IsGameBegin = true;
 
@@ -295,7 +295,7 @@ namespace telrelia
             {
                 DeskHelper.Self.SetReadyState(i, ReadyState.begin);
             }
-            GameSDK.Self.G_SetDiJin(baseValue, cardvalue, jifen);
+            GameSDK.Self.G_SetDiJin(baseValue, currju, jifen);
         }
 
         void DealMsg_4_20(MessageDate msg)
@@ -304,8 +304,8 @@ namespace telrelia
             _PaiOper oper = (_PaiOper)msg.ReadSByte();
             sbyte nowPai = msg.ReadSByte();
             short indexpai = msg.ReadInt16();
-            short zindex = msg.ReadInt16();
-            GameSDK.Self.G_Qipai(sSite, oper, nowPai, indexpai, zindex);
+            short leftnum = msg.ReadInt16();
+            GameSDK.Self.G_Qipai(sSite, oper, nowPai, indexpai, leftnum);
         }
 
         /// <summary>
@@ -350,10 +350,10 @@ namespace telrelia
         void DealMsg_4_22(MessageDate msg)
         {
             sbyte siteid = msg.ReadSByte();
-            sbyte paival = msg.ReadSByte();
+            sbyte ret = msg.ReadSByte();
             if (siteid == DeskHelper.Self.MySite)
             {
-                GameSDK.Self.AskHuCallBack(paival, 0, 0, 0);
+                GameSDK.Self.AskHuCallBack(ret, 0, 0, 0);
             }
         }
 

@@ -140,9 +140,9 @@ namespace telrelia {
 		public List<_PlayerOper> CanChi(sbyte pindex,sbyte[] handspai, sbyte pai){
 			sbyte[] _handsPaiCount = new sbyte[cnMaxMajiang];
 			Array.Copy(handspai, _handsPaiCount, cnMaxMajiang);
-			sbyte genzhuangIdx = Ui_dand_user.Self.CurrOperIdx;
+			sbyte currOperIdx = Ui_dand_user.Self.CurrOperIdx;
 			List<_PlayerOper> opers = new List<_PlayerOper>();
-			if (genzhuangIdx == 3 && pai > 7) {
+			if (currOperIdx == 3 && pai > 7) {
 				int count = GetHandsPaiCount(handspai);
 				if (count > 4) {
 					if (_handsPaiCount[(pai - 2)] > 0 && _handsPaiCount[(pai-1)] > 0) {
