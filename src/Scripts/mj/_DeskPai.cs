@@ -61,7 +61,7 @@ namespace telrelia
 
         private void InitAllPos()
         {
-            Vector3 initPos = (cnRowNum * xoffset - cnRowNum * xoffset) / 2;
+            Vector3 initPos = (xoffset - cnRowNum * xoffset) / 2;
             for (int row = 0; row < cnRowNum; row++)
             {
                 for (int layer = 0; layer < cnLayerNum; layer++)

@@ -185,7 +185,7 @@ namespace telrelia
                        paiArr[index + 2].enabled = true;
                        paiArr[index + 3].enabled = true;
 
-                       if (canOper[j].PaiOper == _PaiOper.BGANG)
+                       if (canOper[j].PaiOper == _PaiOper.BGANG || canOper[j].PaiOper == _PaiOper.MGANG)
                        {
                            paiArr[index].spriteName = canOper[j].PaiVal.ToString();
                            paiArr[index + 1].spriteName = canOper[j].PaiVal.ToString();
@@ -199,6 +199,13 @@ namespace telrelia
                            paiArr[index + 1].spriteName = "100";
                            paiArr[index + 2].spriteName = "100";
                            paiArr[index + 3].spriteName = canOper[j].PaiVal.ToString();
+                       }
+                       else
+                       {
+                           paiArr[index].spriteName = canOper[j].PaiVal.ToString();
+                           paiArr[index + 1].enabled = false;
+                           paiArr[index + 2].enabled = false;
+                           paiArr[index + 3].enabled = false;
                        }
                        i++;
                    }
