@@ -39,8 +39,8 @@ namespace Game.Tests
             Assert.Equal(before + 48 + 64 + 120 + 56 + 137, CountTiles());
             // the wall's 17 rows are centred on their key point
             Transform wall = GameRunObj.Self.Tranself.Find("root/desk/ani1/tDesk0/kp");
-            float[] rowX = Enumerable.Range(0, wall.childCount).Select(i => wall.GetChild(i).gameObject.Components.OfType<Majiang>())
-                .SelectMany(m => m).Select(m => m.LocalPos.x).ToArray();
+            float[] rowX = Enumerable.Range(0, wall.childCount).SelectMany(i => wall.GetChild(i).gameObject.Components.OfType<Majiang>())
+                .Select(m => m.LocalPos.x).ToArray();
             Assert.Equal(-2.4f, rowX.Min(), 3);
             Assert.Equal(2.4f, rowX.Max(), 3);
 
